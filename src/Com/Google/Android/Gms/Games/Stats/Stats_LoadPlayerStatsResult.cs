@@ -1,0 +1,11 @@
+using Com.Google.Android.Gms.Common.Api;
+
+namespace Com.Google.Android.Gms.Games.Stats {
+
+	/// <summary>
+	/// Result of loadPlayerStats; check getStatus before reading getPlayerStats.
+	/// </summary>
+	public interface Stats_LoadPlayerStatsResult : Result {
+		PlayerStats getPlayerStats();
+	}
+}
