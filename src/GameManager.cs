@@ -9,7 +9,7 @@ using Heyzap;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using Game;
+using static Game;
 
 
 

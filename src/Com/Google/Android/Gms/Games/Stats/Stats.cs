@@ -6,6 +6,6 @@ namespace Com.Google.Android.Gms.Games.Stats {
 		/// <summary>
 		/// forceReload set to true asks for fresh stats rather than cached ones.
 		/// </summary>
-		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient apiClient, bool forceReload);
+		PendingResult<Stats_LoadPlayerStatsResult> loadPlayerStats(GoogleApiClient apiClient, bool forceReload);
 	}
 }

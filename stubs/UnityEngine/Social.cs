@@ -1,0 +1,30 @@
+// Stand-in for Unity's Social API and UnityEngine.SocialPlatforms: calls are handed to the active
+// platform, which the sign-in stand-in (GooglePlayGames) sets.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ILocalUser
+	{
+		void Authenticate(Action<bool> callback);
+	}
+
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+		void ReportScore(long score, string board, Action<bool> callback);
+	}
+}
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		public static ISocialPlatform Active { get; set; }
+
+		public static ILocalUser localUser => Active.localUser;
+
+		public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
+	}
+}
