@@ -208,6 +208,10 @@ public static class Program
 				+ " shared: " + string.Join(" ", Enumerable.Range(0, 3).Select(i => (manager.BallInShare[i].activeSelf ? "earned" : "-") + (manager.SelectedInShare[i].activeSelf ? " selected" : ""))));
 		if (manager.OnlyNumberOfTextUsed != null)
 			Console.WriteLine("label: \"" + manager.OnlyNumberOfTextUsed.GetComponent<TextMesh>().text + "\"");
+		if (manager.CollectedBallTextObject != null)
+			Console.WriteLine("popup: \"" + manager.CollectedBallTextObject.GetComponent<TextMesh>().text + "\"");
+		foreach (GameObject obj in Engine.Objects.Where(o => o.activeInHierarchy && (o.name == "PickUpBall(Clone)" || o.name == "Beam")))
+			Console.WriteLine(obj.name + " " + obj.transform.position);
 		List<GameObject> balls = Balls();
 		for (int i = 0; i < balls.Count; i++)
 			Console.WriteLine("b" + i + " " + balls[i].transform.position + (balls[i].GetComponent<Rigidbody2D>().velocity == Vector2.zero ? " still" : " moving") + (balls[i].activeInHierarchy ? "" : " hidden"));

@@ -35,12 +35,6 @@ public class Break : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Every item except ball-plus and coin starts hidden.
-        if (gameObject.tag != "BallPlus" && gameObject.tag != "Coin")
-        {
-            gameObject.SetActive(false);
-
-        }
         disableTime = 0.05f;
         disableCount = 0;
 

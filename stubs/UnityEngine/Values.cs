@@ -130,7 +130,9 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random generator = new System.Random();
+		static System.Random generator = new System.Random();
+
+		public static void InitState(int seed) => generator = new System.Random(seed);
 
 		/// <summary>An int from min up to max, max excluded.</summary>
 		public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
