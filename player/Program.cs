@@ -203,6 +203,8 @@ public static class Program
 		Console.WriteLine("active: " + string.Join(" ", fields.Where(f => f.FieldType == typeof(GameObject)).Select(f => (GameObject)f.GetValue(manager))
 			.Where(o => o != null && o.activeInHierarchy && o != manager.BallsParent && o != manager.InstantiatedRowsParent && fields.Any(f => f.Name == o.name)).Select(o => o.name).Distinct()));
 		Console.WriteLine("texts: " + string.Join("  ", fields.Where(f => f.FieldType == typeof(Text)).Select(f => f.Name + " " + ((Text)f.GetValue(manager)).text)));
+		if (manager.HelpScreen.activeInHierarchy)
+			Console.WriteLine("help page " + (manager.HelpPage1.color == Color.white ? 1 : 2));
 		if (manager.ShopScreen.activeInHierarchy)
 			Console.WriteLine("shop: " + string.Join(" ", manager.ShopSets.Select(s => s.GetComponent<ShopSet>()).Select(s => s.numberOfBallColor + (s.LockedObject.activeSelf ? " locked" : "") + (s.Selected.enabled ? " selected" : "") + ","))
 				+ " shared: " + string.Join(" ", Enumerable.Range(0, 3).Select(i => (manager.BallInShare[i].activeSelf ? "earned" : "-") + (manager.SelectedInShare[i].activeSelf ? " selected" : ""))));
