@@ -23,7 +23,7 @@ public static class Program
 			{
 				Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
 			}
-			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidCastException)
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidCastException || e is ArgumentException)
 			{
 				Console.WriteLine("Can't read: " + line);
 			}
@@ -40,7 +40,7 @@ public static class Program
 
 	static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-	/// <summary>Runs one command; false if it could not be read.</summary>
+	/// <summary>Runs one command of shared/PLAYER.md's table.</summary>
 	public static void Run(string[] words)
 	{
 		if (words.Length == 0)
@@ -85,8 +85,8 @@ public static class Program
 				Land(words.Length > 1 ? Number(words[1]) : (float?)null);
 				break;
 			case "pause":
-				foreach (bool paused in new[] { true, false })
-					Engine.Broadcast("OnApplicationPause");
+				Engine.Broadcast("OnApplicationPause", true);
+				Engine.Broadcast("OnApplicationPause", false);
 				break;
 			case "show":
 				Show();

@@ -115,7 +115,7 @@ public static class Scene
 			set.NumberOfCoinsRequiredToUnlock = costs[i];
 			set.BallColor = Make("BallColor", entry).AddComponent<Image>();
 			set.Selected = Make("Selected", entry).AddComponent<Image>();
-			set.NumberOfCoinsRequiredToUnlockText = Make("Cost", entry).AddComponent<Text>();
+			set.NumberOfCoinsRequiredToUnlockText = Make("NumberOfCoinsRequiredToUnlockText", entry).AddComponent<Text>();
 			set.LockedObject = Make("LockedObject", entry, false);
 		}
 

@@ -74,6 +74,27 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void BlocksTakeTheColourOfTheirBandAndFadeTowardsTheNextOnAHit()
+	{
+		using Session game = new Session();
+		game.StartGame().Fire();
+		Row block = game.RowAt(0).GetComponentsInRow().First(b => b.gameObject.activeSelf);
+		foreach ((int hits, int band) in new[] { (5, 4), (6, 3), (12, 3), (13, 0), (31, 1), (50, 2), (70, 2), (71, 5) })
+		{
+			block.HitsLeft = hits;
+			block.SetColorOfObstacle();
+			Assert.Equal(game.Manager.StartColors[band], block.Obstacle.color);
+			Assert.Equal(game.Manager.NumberTextColors[band], block.NumberText.color);
+		}
+		block.HitsLeft = 13;
+		game.Run("hit b0 0." + block.myIndexInParent);
+		Assert.Equal(12, block.HitsLeft);
+		Assert.Equal(12, game.RowAt(0).ValueOfObstacle[block.myIndexInParent]);
+		Color expected = Color.Lerp(game.Manager.StartColors[0], game.Manager.StartColors[3], 13f / 60f);
+		Assert.Equal(expected.g, block.Obstacle.color.g, 4);
+	}
+
+	[Fact]
 	public void BallPlusAddsABallWithPopupAndThePickupBallJoinsTheFirstBall()
 	{
 		using Session game = new Session();
@@ -181,8 +202,7 @@ public class PlayTests
 	{
 		using Session game = new Session();
 		game.StartGame();
-		while (!game.Manager.isDead)
-			game.Turn();
+		game.PlayToGameOver();
 		Assert.True(game.Manager.GameOverScreen.activeSelf);
 		Assert.Equal("BEST 8", game.Manager.HighScoreTextInGameOver.text);
 		Assert.True(game.Manager.GetOneMoreChance.activeSelf || game.Manager.ContinuePlaying.activeSelf);
@@ -194,8 +214,7 @@ public class PlayTests
 		for (int gameOvers = 2; gameOvers <= 3; gameOvers++)
 		{
 			game.Run("click GameManager ReloadGamePlay\nwait 1.5");
-			while (!game.Manager.isDead)
-				game.Turn();
+			game.PlayToGameOver();
 			string log = game.Log();
 			Assert.Equal(gameOvers == 2, log.Contains("interstitial shown"));
 			Assert.Equal(gameOvers == 3, KetchappPromo.squareShowing);
@@ -207,8 +226,7 @@ public class PlayTests
 	{
 		using Session game = new Session();
 		game.StartGame();
-		while (!game.Manager.isDead)
-			game.Turn();
+		game.PlayToGameOver();
 		int lowest = Enumerable.Range(0, 8).Where(r => game.Manager.InstantiatedRowPrefabs[r] != null).OrderBy(r => game.RowAt(r).transform.position.y).First();
 		game.Run("click GameManager OneMoreChanceRewardedVideo\nwait 0.2");
 		Assert.False(game.Manager.isDead);

@@ -62,6 +62,14 @@ public sealed class Session : IDisposable
 	/// <summary>A whole turn that breaks nothing.</summary>
 	public Session Turn() => Fire().Run("land\nwait 1.5");
 
+	/// <summary>Turns that break nothing until the rows reach the bottom.</summary>
+	public Session PlayToGameOver()
+	{
+		while (!Manager.isDead)
+			Turn();
+		return this;
+	}
+
 	/// <summary>The address (R.C) of the first block or item on the board that fits, or null.</summary>
 	public string Slot(Func<GameObject, bool> fits)
 	{

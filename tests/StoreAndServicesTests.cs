@@ -64,8 +64,7 @@ public class StoreAndServicesTests
 		Assert.False(Heyzap.HZBannerAd.showing);
 		for (int gameOvers = 1; gameOvers <= 3; gameOvers++)
 		{
-			while (!game.Manager.isDead)
-				game.Turn();
+			game.PlayToGameOver();
 			Assert.False(KetchappPromo.squareShowing);
 			game.Run("click GameManager ReloadGamePlay\nwait 1.5");
 		}
@@ -73,8 +72,7 @@ public class StoreAndServicesTests
 		Assert.DoesNotContain("interstitial shown", log);
 		Assert.DoesNotContain("banner at", log);
 
-		while (!game.Manager.isDead)
-			game.Turn();
+		game.PlayToGameOver();
 		game.Run("click GameManager OneMoreChanceRewardedVideo");
 		Assert.False(game.Manager.isDead);
 		Assert.DoesNotContain("rewarded video shown", game.Log());
@@ -85,8 +83,7 @@ public class StoreAndServicesTests
 	{
 		using Session game = new Session();
 		game.StartGame();
-		while (!game.Manager.isDead)
-			game.Turn();
+		game.PlayToGameOver();
 		game.Run("wait 0.1\nclick GameManager LeaderBoard");
 		Assert.Contains("leaderboard " + GameManager.leaderboardID + ": local player 8", game.Log());
 	}

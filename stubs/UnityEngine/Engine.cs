@@ -140,11 +140,11 @@ namespace UnityEngine
 				LoadScene(pendingScene);
 		}
 
-		/// <summary>Sends a message to every script of every live object.</summary>
-		public static void Broadcast(string methodName)
+		/// <summary>Sends a message, with or without the value as each method takes, to every script of every live object.</summary>
+		public static void Broadcast(string methodName, object value = null)
 		{
 			foreach (MonoBehaviour script in Scripts().ToList())
-				Call(script, methodName, null);
+				Call(script, methodName, value);
 		}
 
 		static IEnumerable<MonoBehaviour> Scripts() => Objects.SelectMany(o => o.components.OfType<MonoBehaviour>());
