@@ -78,6 +78,14 @@ public static class Program
 				Find(words[1])?.SendMessage("OnMouseDown");
 				OneFrame();
 				break;
+			case "scroll":
+				ScrollRect scroll = Find(words[1])?.GetComponent<ScrollRect>();
+				if (scroll == null)
+					return;
+				scroll.horizontalNormalizedPosition = Number(words[2]);
+				scroll.onValueChanged.Invoke(new Vector2(scroll.horizontalNormalizedPosition, scroll.verticalNormalizedPosition));
+				OneFrame();
+				break;
 			case "hit":
 				Hit(Address(words[1]), Address(words[2]));
 				break;

@@ -99,6 +99,7 @@ public static class Scene
 		Widget<Image>("HelpPage1", help);
 		Widget<Image>("HelpPage2", help);
 		Widget<ScrollRect>("HowToPlayScroll", help);
+		manager.HowToPlayScroll.onValueChanged.AddListener(position => manager.HelpScroll());
 		Widget<ScrollRect>("ShopScroll", shop);
 		Widget<Image>("SoundButton", mainMenu);
 		Widget<Image>("MusicOffLineObj", mainMenu);

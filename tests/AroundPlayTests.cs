@@ -89,8 +89,7 @@ public class AroundPlayTests
 		Assert.True(game.Manager.HelpScreen.activeSelf);
 		Assert.False(game.Manager.MainMenu.activeSelf);
 		Assert.Equal(Color.white, game.Manager.HelpPage1.color);
-		game.Manager.HowToPlayScroll.horizontalNormalizedPosition = 1f;
-		game.Run("click GameManager HelpScroll");
+		game.Run("scroll HowToPlayScroll 1");
 		Assert.Equal(Color.white, game.Manager.HelpPage2.color);
 		Assert.Equal(Color.gray, game.Manager.HelpPage1.color);
 		game.Run("click GameManager CloseHelpScreen");

@@ -17,5 +17,16 @@ namespace UnityEngine.UI
 	{
 		public float horizontalNormalizedPosition;
 		public float verticalNormalizedPosition;
+		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+
+		/// <summary>Raised with the scroll position when the content moves.</summary>
+		public class ScrollRectEvent
+		{
+			event System.Action<Vector2> listeners;
+
+			public void AddListener(System.Action<Vector2> call) => listeners += call;
+
+			public void Invoke(Vector2 position) => listeners?.Invoke(position);
+		}
 	}
 }
