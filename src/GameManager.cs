@@ -997,7 +997,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     public IEnumerator IncreaseCoinsAnim(int value)
     {
-        while (tempValue != value && allowIncreaseCoinsAnim)
+        while (tempValue < value && allowIncreaseCoinsAnim)
         {
             tempValue++;
             GameOverScreenCoinsText.text = ShopScreenNumberOfCoinsText.text = MainMenuCoinsText.text = GamePlayCoinsText.text = "" + (tempNumberOfCoins + tempValue);
@@ -1056,7 +1056,8 @@ public class GameManager : MonoBehaviour, IStoreListener
         {
             HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
             {
-                AudioEffectSource.volume = CoinIncreaseCounter.volume = SpreadBallAudioEffectSource.volume = NumberOfCoinsBallPlusAudioSource.volume = LaserAudioEffectSource.volume = BallHitAudioEffectSource.volume = 1f;
+                if (adState.Equals("hide") || adState.Equals("failed"))
+                    AudioEffectSource.volume = CoinIncreaseCounter.volume = SpreadBallAudioEffectSource.volume = NumberOfCoinsBallPlusAudioSource.volume = LaserAudioEffectSource.volume = BallHitAudioEffectSource.volume = 1f;
                 TimerOneMoreChance.volume = 0;
                 if (adState.Equals("incentivized_result_complete"))
                 {
@@ -1449,7 +1450,7 @@ public class GameManager : MonoBehaviour, IStoreListener
         }
 
 
-        if (NumberOfTimesGamePlayedCountForInterstitialAD != 0 && NumberOfTimesGamePlayedCountForInterstitialAD % 2 == 0)
+        if (NumberOfTimesGamePlayedCountForInterstitialAD != 0 && NumberOfTimesGamePlayedCountForInterstitialAD % 2 == 0 && !IsNoAdsInAppPurchased())
         {
             ShowHeyzapInterstitialAD();
 
@@ -1534,6 +1535,9 @@ public class GameManager : MonoBehaviour, IStoreListener
                 if (adState.Equals("failed"))
                 {
                     // ad show failed
+                    ShowContinueGameOverScreen();
+
+                    VideoCoinObject.SetActive(false);
                 }
                 if (adState.Equals("available"))
                 {
@@ -1700,7 +1704,7 @@ public class GameManager : MonoBehaviour, IStoreListener
     {
         didStartGame = false;
         PlayThisAudio(ButtonClickSound, AudioEffectSource, 0.3f);
-        if (Time.timeScale == 1f)
+        if (Time.timeScale != 0f)
         {
             GamePlayScreen.SetActive(false);
             PauseScreen.SetActive(true);
@@ -1787,7 +1791,7 @@ public class GameManager : MonoBehaviour, IStoreListener
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), textToShare);
 
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
@@ -1863,6 +1867,7 @@ public class GameManager : MonoBehaviour, IStoreListener
     }
     IEnumerator OpenFacebookPage()
     {
+        leftApp = false;
         Application.OpenURL("fb://page/100000000000000");
         yield return new WaitForSeconds(1f);
         if (leftApp)
@@ -1907,6 +1912,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     IEnumerator OpenTwitterPage()
     {
+        leftApp = false;
         Application.OpenURL("twitter://user?user_id=1000000000");
         yield return new WaitForSeconds(1f);
         if (leftApp)
@@ -2061,6 +2067,7 @@ public class GameManager : MonoBehaviour, IStoreListener
             tempText.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             tempText.Apply();
 
+            Destroy(tempTexture);
             tempTexture = tempText;
             takeScreenshot = false;
         }

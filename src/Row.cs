@@ -387,6 +387,8 @@ public class Row : MonoBehaviour
 							InstantiatedObjectsInRow[i].GetComponent<Break>().myIndexInParent = i;
 							TypeOfObjectInRow[i].TypeOfObject = 1;
 							TypeOfObjectInRow[i].Object = randomSelectedObject;
+
+							InstantiatedItemsnumber++;
 							break;
 						}
 					}
@@ -660,7 +662,8 @@ public class Row : MonoBehaviour
 		Parent.GetComponent<Row>().ValueOfObstacle[myIndexInParent] = HitsLeft;
 		SetHitsLeftText();
 		CheckAndDisableParent();
-		if(HitsLeft <= 0)
+		// A block that is already shrinking away has its sprite hidden and is not destroyed again.
+		if(HitsLeft <= 0 && SpriteColor.gameObject.activeSelf)
 		{
 			StartCoroutine(DestroyAnim());
 		}

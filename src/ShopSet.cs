@@ -115,12 +115,15 @@ public class ShopSet : MonoBehaviour
 	}
 
 	private float targetScaleValue;
+	private IEnumerator scaling;
 
 	public void ScaleLock(float value)
 	{
 		targetScaleValue = value;
-		StopCoroutine(ScaleObject());
-		StartCoroutine(ScaleObject());
+		if(scaling != null)
+			StopCoroutine(scaling);
+		scaling = ScaleObject();
+		StartCoroutine(scaling);
 	}
 	/// <summary>
 	/// Scales the lock toward targetScaleValue, then calls ScaleLock(1) to return; it stops at

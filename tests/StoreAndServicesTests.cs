@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -44,6 +45,12 @@ public class StoreAndServicesTests
 		Assert.NotEqual("520", game.Manager.MainMenuCoinsText.text);
 		game.Run("wait 1.5");
 		Assert.Equal("520", game.Manager.MainMenuCoinsText.text);
+
+		// A video reward while a purchase still counts up: both counters end, the game runs on.
+		Complete(game, GameManager.coins200dentifier);
+		game.Run("wait 0.08\nclick GameManager GetCoinsByWatchingAVideo");
+		Assert.True(Task.Run(() => game.Run("wait 1.5")).Wait(10000));
+		Assert.Equal("740", game.Manager.MainMenuCoinsText.text);
 	}
 
 	[Fact]
@@ -66,6 +73,8 @@ public class StoreAndServicesTests
 		{
 			game.PlayToGameOver();
 			Assert.False(KetchappPromo.squareShowing);
+			game.Run("wait 5.5");
+			Assert.True(game.Manager.Icons.activeSelf);
 			game.Run("click GameManager ReloadGamePlay\nwait 1.5");
 		}
 		log = game.Log();
@@ -92,13 +101,18 @@ public class StoreAndServicesTests
 	public void ShareWritesTheScreenshotAndHandsItOnWithTheBestScore()
 	{
 		using Session game = new Session();
-		game.StartGame().Turn().Run("click GameManager ReloadLevel\nwait 0.5\nclick GameManager Share\nwait 0.1");
+		game.StartGame().Turn().Run("click GameManager ScreenshotWithDelay\nwait 0.1");
+		Texture2D shot = game.Manager.tempTexture;
+		game.Run("click GameManager ScreenshotWithDelay\nwait 0.1");
+		Assert.True(shot == null && game.Manager.tempTexture != null);
+		game.Run("click GameManager ReloadLevel\nwait 0.5\nclick GameManager Share\nwait 0.1");
 		string screenshot = Path.Combine(game.DataPath, "screenshot.png");
 		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(screenshot).Take(4).ToArray());
 		string log = game.Log();
 		Assert.Contains("Share: " + screenshot, log);
 		Assert.Contains("My best score is 2.", log);
 		Assert.Contains("startActivity(android.content.Intent): setAction(android.content.Intent.ACTION_SEND); putExtra(android.content.Intent.EXTRA_STREAM, android.net.Uri.parse(file://" + screenshot, log);
+		Assert.Contains("setType(image/png)", log);
 
 		game.Run("click GameManager TwitterShare\nclick GameManager OnShareTextWithImage");
 		Assert.Contains("My best score is2Can you beat my score?", game.Log());
