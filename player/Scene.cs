@@ -30,9 +30,9 @@ public static class Scene
 		manager.targetSpeed = 6f;
 		manager.fillImageTmer = 5f;
 		manager.InstantiatedRowPrefabs = new GameObject[8];
-		manager.RowData = new Game.Test[8];
+		manager.RowData = new Game.RowSnapshot[8];
 		for (int i = 0; i < manager.RowData.Length; i++)
-			manager.RowData[i] = new Game.Test { ObstaclesTypeOfObject = new int[7], ObstaclesObject = new int[7], IsObstacleActive = new int[7], ValueOfObstacle = new int[7] };
+			manager.RowData[i] = new Game.RowSnapshot { ObstaclesTypeOfObject = new int[7], ObstaclesObject = new int[7], IsObstacleActive = new int[7], ValueOfObstacle = new int[7] };
 		manager.InstantiatedBallsInDragAndRelease = new GameObject[1000];
 		manager.scoreSets = new[] { 13, 31, 50, 71 };
 		manager.StartColors = Colors(6, 0.3f);

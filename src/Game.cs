@@ -15,7 +15,7 @@ public class Game
 	public int savedNumberOfBalls;
 
 	[Serializable]
-	public class Test
+	public class RowSnapshot
 	{
 		public int[] ObstaclesTypeOfObject;
 		public int[] ObstaclesObject;
@@ -23,7 +23,7 @@ public class Game
 		public int[] ValueOfObstacle;
 		public int currentYPositionNumber;
 
-		public Test ()
+		public RowSnapshot ()
 		{
 		}
 	}

@@ -292,7 +292,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     public GameObject destroyThisObj;
 
-    public Test[] RowData;
+    public RowSnapshot[] RowData;
 
     private float targetVolume = 0.3f;
 
