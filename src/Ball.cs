@@ -203,7 +203,7 @@ public class Ball : MonoBehaviour
                         GameManager.instance.canDeletePowerUpsNow = false;
 
 
-                        // The count fired this turn. MoveTowardsNewXPostion compares returned
+                        // The count fired this turn. MoveTowardsNewXPosition compares returned
                         // balls against it to know when the turn is over.
                         GameManager.instance.tempLastReleasedNumberOfBalls = tempNumberOfBalls;
                         GameManager.instance.collectedNumberOfPickUpBalls = collectedNumberOfPickUpBalls = 0;
@@ -373,7 +373,7 @@ public class Ball : MonoBehaviour
     /// The ball that sees ReachedBackToDownAfterRelease == 0 sets the gathering x and becomes the
     /// next first ball.
     /// </summary>
-    private IEnumerator MoveTowardsNewXPostion(GameObject obj)
+    private IEnumerator MoveTowardsNewXPosition(GameObject obj)
     {
         // Collider off and velocity zeroed so the sliding ball can't bounce or collide again.
         gameObject.GetComponent<CircleCollider2D>().enabled = false;
@@ -405,15 +405,15 @@ public class Ball : MonoBehaviour
         //after reaching
         if (GameManager.instance.tempLastReleasedNumberOfBalls != GameManager.instance.ReachedBackToDownAfterRelease)
         {
-            int _IterateCount = 0;
+            int landedBallCount = 0;
             // Balls are counted by position, below -7.198 just under the resting y, so balls still
             // sliding aren't counted.
             for (int i = 0; i < GameManager.instance.BallsParent.transform.childCount; i++)
             {
                 if (GameManager.instance.BallsParent.transform.GetChild(i).transform.position.y < -7.198f)
-                    _IterateCount += 1;
+                    landedBallCount += 1;
             }
-            GameManager.instance.ReachedBackToDownAfterRelease = _IterateCount;
+            GameManager.instance.ReachedBackToDownAfterRelease = landedBallCount;
         }
 
 
@@ -550,7 +550,7 @@ public class Ball : MonoBehaviour
 
             }
 
-            StartCoroutine(MoveTowardsNewXPostion(gameObject));
+            StartCoroutine(MoveTowardsNewXPosition(gameObject));
         }
         else if (col.gameObject.tag != "Boundary")
         {

@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 
     public static string noAdsIdentifier = "com.ketchapp.ballz.noads";
-    public static string coins200dentifier = "com.ketchapp.ballz.200";
+    public static string coins200Identifier = "com.ketchapp.ballz.200";
     public static string coins500Identifier = "com.ketchapp.ballz.500";
     public static string coins900Identifier = "com.ketchapp.ballz.900";
 
@@ -326,7 +326,7 @@ public class GameManager : MonoBehaviour, IStoreListener
         // Add our purchasable products with their corresponding IDs and what kind of products they are (Consumable, Non-Consumable, or Subscription)
         builder.AddProduct(noAdsIdentifier, ProductType.NonConsumable);
 
-        builder.AddProduct(coins200dentifier, ProductType.Consumable);
+        builder.AddProduct(coins200Identifier, ProductType.Consumable);
         builder.AddProduct(coins500Identifier, ProductType.Consumable);
         builder.AddProduct(coins900Identifier, ProductType.Consumable);
         // And ask Unity to connect to the Unity Purchasing Foundation
@@ -505,7 +505,7 @@ public class GameManager : MonoBehaviour, IStoreListener
             showCrossPromo();
         }
 
-        DeleteAllInstanitatedRows();
+        DeleteAllInstantiatedRows();
 
         VideoCoinObject.SetActive(false);
         YouWon20CoinsObject.SetActive(false);
@@ -880,7 +880,7 @@ public class GameManager : MonoBehaviour, IStoreListener
         if (productIdentifier == noAdsIdentifier)
             NoAds();
 
-        else if (productIdentifier == coins200dentifier)
+        else if (productIdentifier == coins200Identifier)
             Inapp200();
 
         else if (productIdentifier == coins500Identifier)
@@ -932,12 +932,12 @@ public class GameManager : MonoBehaviour, IStoreListener
     }
 
 
-    public void Purchase(string CONSUMABLE_PRODUCT_ID)
+    public void Purchase(string productName)
     {
-        Debug.Log("Did tap on purchase : " + CONSUMABLE_PRODUCT_ID);
+        Debug.Log("Did tap on purchase : " + productName);
 
 
-        if (CONSUMABLE_PRODUCT_ID == "noads")
+        if (productName == "noads")
         {
             if (PlayerPrefs.GetInt("NoAdsInAppBought") != 0)
             {
@@ -947,15 +947,15 @@ public class GameManager : MonoBehaviour, IStoreListener
             controller.InitiatePurchase(noAdsIdentifier);
         }
 
-        else if (CONSUMABLE_PRODUCT_ID == "coin200")
+        else if (productName == "coin200")
         {
-            controller.InitiatePurchase(coins200dentifier);
+            controller.InitiatePurchase(coins200Identifier);
         }
-        else if (CONSUMABLE_PRODUCT_ID == "coin500")
+        else if (productName == "coin500")
         {
             controller.InitiatePurchase(coins500Identifier);
         }
-        else if (CONSUMABLE_PRODUCT_ID == "coin900")
+        else if (productName == "coin900")
         {
             controller.InitiatePurchase(coins900Identifier);
         }
@@ -1633,7 +1633,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     void OnApplicationQuit()
     {
-        DeleteAllInstanitatedRows();
+        DeleteAllInstantiatedRows();
     }
 
     public void HelpScroll()
@@ -1684,7 +1684,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
         reloadGame = true;
         ClearSavedGameState();
-        DeleteAllInstanitatedRows();
+        DeleteAllInstantiatedRows();
         SceneManager.LoadScene(0);
 
     }
@@ -1722,7 +1722,7 @@ public class GameManager : MonoBehaviour, IStoreListener
         }
     }
 
-    public void DeleteAllInstanitatedRows()
+    public void DeleteAllInstantiatedRows()
     {
 
         if (InstantiatedRowsParent != null)
@@ -2052,10 +2052,10 @@ public class GameManager : MonoBehaviour, IStoreListener
     public void ScreenshotWithDelay()
     {
         print("screenshot");
-        StartCoroutine(Takescreenshot());
+        StartCoroutine(TakeScreenshot());
     }
 
-    IEnumerator Takescreenshot()
+    IEnumerator TakeScreenshot()
     {
 
         yield return new WaitForEndOfFrame();
@@ -2201,7 +2201,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     public void InstantiateAccordingly()
     {
-        bool shouldSetRemaingingToMinus2 = false;
+        bool shouldSetRemainingToMinus2 = false;
         for (int i = 0; i <= SavedNumberOfRows; i++)
         {
             if (!isDead)
@@ -2224,7 +2224,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
                 if (InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].GetComponent<Row>().currentYPositionNumber == -2)
                 {
-                    shouldSetRemaingingToMinus2 = true;
+                    shouldSetRemainingToMinus2 = true;
                 }
 
                 numberOfInstantiatedRowPrefabs++;
@@ -2234,17 +2234,17 @@ public class GameManager : MonoBehaviour, IStoreListener
             }
 
         }
-        if (shouldSetRemaingingToMinus2)
+        if (shouldSetRemainingToMinus2)
         {
-            int temp2 = -2;
+            int previousYPositionNumber = -2;
             int trueIndex = SavedNumberOfRows;
             for (int i = 0; i <= SavedNumberOfRows; i++)
             {
-                if (InstantiatedRowPrefabs[trueIndex].GetComponent<Row>().currentYPositionNumber == temp2)
+                if (InstantiatedRowPrefabs[trueIndex].GetComponent<Row>().currentYPositionNumber == previousYPositionNumber)
                 {
                     InstantiatedRowPrefabs[trueIndex].GetComponent<Row>().currentYPositionNumber = InstantiatedRowPrefabs[trueIndex].GetComponent<Row>().currentYPositionNumber + 1;
                 }
-                temp2 = InstantiatedRowPrefabs[trueIndex].GetComponent<Row>().currentYPositionNumber;
+                previousYPositionNumber = InstantiatedRowPrefabs[trueIndex].GetComponent<Row>().currentYPositionNumber;
                 trueIndex--;
             }
         }

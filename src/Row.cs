@@ -634,19 +634,19 @@ public class Row : MonoBehaviour
 
 	public void CheckAndDisableParent()
 	{
-		int htemp = 0;
+		int activeCount = 0;
 		if(Parent != null)
 		{
 			for(int i = 0;i<Parent.GetComponent<Row>().InstantiatedObjectsInRow.Length;i++)
 			{
 				if(Parent.GetComponent<Row>().InstantiatedObjectsInRow[i] != null && Parent.GetComponent<Row>().InstantiatedObjectsInRow[i].activeInHierarchy)
 				{
-					htemp++;
+					activeCount++;
 				}
 			}
 		}
 		// Hides the container once no block or item in it is still active.
-		if(htemp == 0)
+		if(activeCount == 0)
 		{
 			Parent.SetActive(false);
 		}

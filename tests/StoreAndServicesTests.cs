@@ -47,7 +47,7 @@ public class StoreAndServicesTests
 		Assert.Equal("520", game.Manager.MainMenuCoinsText.text);
 
 		// A video reward while a purchase still counts up: both counters end, the game runs on.
-		Complete(game, GameManager.coins200dentifier);
+		Complete(game, GameManager.coins200Identifier);
 		game.Run("wait 0.08\nclick GameManager GetCoinsByWatchingAVideo");
 		Assert.True(Task.Run(() => game.Run("wait 1.5")).Wait(10000));
 		Assert.Equal("740", game.Manager.MainMenuCoinsText.text);
