@@ -166,7 +166,7 @@ public class Ball : MonoBehaviour
                 GameManager.instance.InstantiatedBallsInDragAndRelease[1] == null &&
                 GameManager.instance.isrowMoving == false && GameManager.instance.PickUpballActive == false)
             {
-                if (GameManager.instance.isDead == false && GameManager.instance.isDead == false)
+                if (GameManager.instance.isDead == false)
                 {
                     // Same 20-pixel threshold as the arrow, so a release that showed no arrow
                     // fires nothing.
@@ -410,7 +410,7 @@ public class Ball : MonoBehaviour
             // sliding aren't counted.
             for (int i = 0; i < GameManager.instance.BallsParent.transform.childCount; i++)
             {
-                if (GameManager.instance.BallsParent.transform.GetChild(i).transform.position.y < -7.198f)
+                if (GameManager.instance.BallsParent.transform.GetChild(i).position.y < -7.198f)
                     landedBallCount += 1;
             }
             GameManager.instance.ReachedBackToDownAfterRelease = landedBallCount;

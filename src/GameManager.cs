@@ -621,12 +621,12 @@ public class GameManager : MonoBehaviour, IStoreListener
 
         GameObject objBall = Instantiate(BallPrefab, Vector3.up * -7.2f, Quaternion.identity);
         objBall.transform.parent = BallsParent.transform;
-        FirstBall = objBall.gameObject;
+        FirstBall = objBall;
         FirstBall.GetComponent<Ball>().isFirstBall = true;
 
         InstantiatedBallsInDragAndRelease[0] = FirstBall;
 
-        OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity);
+        OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.zero, Quaternion.identity);
         OnlyNumberOfTextUsed.transform.parent = FirstBall.transform;
         OnlyNumberOfTextUsed.transform.localPosition = new Vector3(-0.3f, 0.9f, 0f);
 
@@ -725,13 +725,13 @@ public class GameManager : MonoBehaviour, IStoreListener
         HelpScreen.SetActive(true);
         if (HowToPlayScroll.horizontalNormalizedPosition > 0.5f)
         {
-            HelpPage2.GetComponent<Image>().color = Color.white;
-            HelpPage1.GetComponent<Image>().color = Color.gray;
+            HelpPage2.color = Color.white;
+            HelpPage1.color = Color.gray;
         }
         else
         {
-            HelpPage1.GetComponent<Image>().color = Color.white;
-            HelpPage2.GetComponent<Image>().color = Color.gray;
+            HelpPage1.color = Color.white;
+            HelpPage2.color = Color.gray;
         }
     }
 
@@ -1130,7 +1130,7 @@ public class GameManager : MonoBehaviour, IStoreListener
             GameObject temp = Instantiate(instance.BallPrefab, startPositionForBallPrefab, Quaternion.identity);
             temp.transform.parent = BallsParent.transform;
             temp.name = "" + temp.name + " " + tempNumberOfBalls.ToString();
-            instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls] = temp.gameObject;
+            instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls] = temp;
             instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls].GetComponent<Ball>().ApplyForce(dir);
             instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls].GetComponent<Ball>().PositionInArray = tempNumberOfBalls;
 
@@ -1640,13 +1640,13 @@ public class GameManager : MonoBehaviour, IStoreListener
     {
         if (HowToPlayScroll.horizontalNormalizedPosition > 0.5f)
         {
-            HelpPage2.GetComponent<Image>().color = Color.white;
-            HelpPage1.GetComponent<Image>().color = Color.gray;
+            HelpPage2.color = Color.white;
+            HelpPage1.color = Color.gray;
         }
         else
         {
-            HelpPage1.GetComponent<Image>().color = Color.white;
-            HelpPage2.GetComponent<Image>().color = Color.gray;
+            HelpPage1.color = Color.white;
+            HelpPage2.color = Color.gray;
         }
     }
     void Update()
@@ -1729,9 +1729,9 @@ public class GameManager : MonoBehaviour, IStoreListener
         {
             for (int i = 0; i < InstantiatedRowsParent.transform.childCount; i++)
             {
-                if (InstantiatedRowsParent.transform.GetChild(i).transform.gameObject != null)
+                if (InstantiatedRowsParent.transform.GetChild(i).gameObject != null)
                 {
-                    Destroy(InstantiatedRowsParent.transform.GetChild(i).transform.gameObject);
+                    Destroy(InstantiatedRowsParent.transform.GetChild(i).gameObject);
                 }
             }
         }
@@ -2009,13 +2009,13 @@ public class GameManager : MonoBehaviour, IStoreListener
         canDeletePowerUpsNow = false;
         InstantiatedBallsInDragAndRelease[0] = Instantiate(BallPrefab, temp, Quaternion.identity);
         InstantiatedBallsInDragAndRelease[0].transform.parent = BallsParent.transform;
-        FirstBall = InstantiatedBallsInDragAndRelease[0].gameObject;
+        FirstBall = InstantiatedBallsInDragAndRelease[0];
         FirstBall.GetComponent<Ball>().isFirstBall = true;
         InstantiatedBallsInDragAndRelease[0] = FirstBall;
 
         if (OnlyNumberOfTextUsed == null)
         {
-            OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity);
+            OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.zero, Quaternion.identity);
         }
         OnlyNumberOfTextUsed.transform.parent = FirstBall.transform;
         OnlyNumberOfTextUsed.transform.localPosition = new Vector3(-0.3f, 0.9f, 0f);
@@ -2099,22 +2099,20 @@ public class GameManager : MonoBehaviour, IStoreListener
 
         if (ShouldGamePlayBeRestored == 1 && SavedNumberOfRows < 7)
         {
-            int z = 0;
             for (int i = 0; i <= SavedNumberOfRows; i++)
             {
                 if (InstantiatedRowPrefabs[i] == null)
                 {
                     for (int j = 0; j < 7; j++)
                     {
-                        RowData[z].ObstaclesObject[j] = PlayerPrefs.GetInt("RowData" + z + "ObstaclesObject" + j);
-                        RowData[z].ObstaclesTypeOfObject[j] = PlayerPrefs.GetInt("RowData" + z + "ObstaclesTypeOfObject" + j);
+                        RowData[i].ObstaclesObject[j] = PlayerPrefs.GetInt("RowData" + i + "ObstaclesObject" + j);
+                        RowData[i].ObstaclesTypeOfObject[j] = PlayerPrefs.GetInt("RowData" + i + "ObstaclesTypeOfObject" + j);
 
-                        RowData[z].IsObstacleActive[j] = PlayerPrefs.GetInt("RowData" + z + "IsObstacleActive" + j);
-                        RowData[z].ValueOfObstacle[j] = PlayerPrefs.GetInt("RowData" + z + "ValueOfObstacle" + j);
+                        RowData[i].IsObstacleActive[j] = PlayerPrefs.GetInt("RowData" + i + "IsObstacleActive" + j);
+                        RowData[i].ValueOfObstacle[j] = PlayerPrefs.GetInt("RowData" + i + "ValueOfObstacle" + j);
                     }
-                    RowData[z].currentYPositionNumber = PlayerPrefs.GetInt("RowData" + z + "currentYPositionNumber");
+                    RowData[i].currentYPositionNumber = PlayerPrefs.GetInt("RowData" + i + "currentYPositionNumber");
                 }
-                z++;
             }
 
 

@@ -256,13 +256,13 @@ public class Row : MonoBehaviour
 			if(Random.Range(0,10) > 4)
 			{
 				randomSelectedObject = 0;
-				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[randomSelectedObject],Positions[i].transform.position,Quaternion.identity) as GameObject;
+				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[randomSelectedObject],Positions[i].transform.position,Quaternion.identity);
 			}
 			else
 			{
 				randomSelectedObject = Random.Range(0,ObjectsInRow.Length);
 				randomSelectedObject = 0;
-				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[randomSelectedObject],Positions[i].transform.position,Quaternion.identity) as GameObject;
+				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[randomSelectedObject],Positions[i].transform.position,Quaternion.identity);
 			}
 			// Every slot starts filled and recorded as block prefab 0; ManageDifficulty then
 			// clears some.
@@ -347,7 +347,7 @@ public class Row : MonoBehaviour
 						{
 							randomSelectedObject = 0;
 							InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-							InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity) as GameObject;
+							InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity);
 							InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = this.gameObject;
 							InstantiatedItems[InstantiatedItemsnumber].transform.parent = this.gameObject.transform;
 							InstantiatedItems[InstantiatedItemsnumber].SetActive(true);
@@ -377,7 +377,7 @@ public class Row : MonoBehaviour
 						{
 							randomSelectedObject = 0;
 							InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-							InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity) as GameObject;
+							InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity);
 							InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = this.gameObject;
 							InstantiatedItems[InstantiatedItemsnumber].transform.parent = this.gameObject.transform;
 							InstantiatedItems[InstantiatedItemsnumber].SetActive(true);
@@ -407,7 +407,7 @@ public class Row : MonoBehaviour
 							{
 								randomSelectedObject = Items.Length - 1;
 								InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity) as GameObject;
+								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity);
 								InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = this.gameObject;
 								InstantiatedItems[InstantiatedItemsnumber].transform.parent = this.gameObject.transform;
 								InstantiatedItems[InstantiatedItemsnumber].SetActive(true);
@@ -435,7 +435,7 @@ public class Row : MonoBehaviour
 							{
 								randomSelectedObject = Items.Length - 1;
 								InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity) as GameObject;
+								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity);
 								InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = this.gameObject;
 								InstantiatedItems[InstantiatedItemsnumber].transform.parent = this.gameObject.transform;
 								InstantiatedItems[InstantiatedItemsnumber].SetActive(true);
@@ -477,7 +477,7 @@ public class Row : MonoBehaviour
 						{
 							randomSelectedObject = ReturnUniqueNum(1,Items.Length - 1);
 							InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-							InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity) as GameObject;
+							InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[randomSelectedObject],InstantiatedObjectsInRow[i].transform.position,Quaternion.identity);
 							InstantiatedItems[InstantiatedItemsnumber].transform.parent = this.gameObject.transform;
 							InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = this.gameObject;
 							InstantiatedItems[InstantiatedItemsnumber].SetActive(true);
@@ -532,7 +532,7 @@ public class Row : MonoBehaviour
 				{
 					if(TypeOfObjectInRow[i].TypeOfObject == 0)
 					{
-						InstantiatedObjectsInRow[k] = Instantiate(ObjectsInRow[TypeOfObjectInRow[i].Object],Positions[i].transform.position,Quaternion.identity) as GameObject;
+						InstantiatedObjectsInRow[k] = Instantiate(ObjectsInRow[TypeOfObjectInRow[i].Object],Positions[i].transform.position,Quaternion.identity);
 						InstantiatedObjectsInRow[k].GetComponent<Row>().HitsLeft = ValueOfObstacle[i];
 						InstantiatedObjectsInRow[k].transform.parent = this.gameObject.transform;
 						InstantiatedObjectsInRow[k].GetComponent<Row>().Parent = this.gameObject;
@@ -546,7 +546,7 @@ public class Row : MonoBehaviour
 					else
 					if(TypeOfObjectInRow[i].TypeOfObject == 1)
 					{
-						InstantiatedObjectsInRow[k] = Instantiate(Items[TypeOfObjectInRow[i].Object],Positions[i].transform.position,Quaternion.identity) as GameObject;
+						InstantiatedObjectsInRow[k] = Instantiate(Items[TypeOfObjectInRow[i].Object],Positions[i].transform.position,Quaternion.identity);
 						InstantiatedObjectsInRow[k].transform.parent = this.gameObject.transform;
 						InstantiatedObjectsInRow[k].GetComponent<Break>().Parent = this.gameObject;
 						InstantiatedObjectsInRow[k].GetComponent<Break>().myIndexInParent = i;
